@@ -72,6 +72,17 @@ public class SetAnimatorSpeed : MonoBehaviour
                 Target.SetBool(IsGrumpingParam, true);
             }
 
+            // Whining, with the same kind of gap (95 and 90).
+            var isWhiny = Target.GetBool(IsWhinyParam);
+
+            if (isWhiny && stress < WhinyStopBelow) {
+                Target.SetBool(IsWhinyParam, false);
+            }
+
+            if (!isWhiny && stress > WhinyStartAbove) {
+                Target.SetBool(IsWhinyParam, true);
+            }
+
             // Copies the rotation from the parent animator's own parent, not from Parent itself.
             if (Parent) {
                 transform.localRotation = Parent.transform.parent.localRotation;

@@ -1,0 +1,6 @@
+// Stand-in for TextMeshPro, not TextMeshPro itself: a UI text that only holds its string.
+namespace TMPro {
+    public class TextMeshProUGUI : UnityEngine.MonoBehaviour {
+        public string text;
+    }
+}
