@@ -80,7 +80,7 @@ namespace HutongGames.PlayMaker {
         /// Runs the unfinished actions while the state is active; FINISHED follows when all are done.
         /// </summary>
         void Run(State state, System.Action<FsmStateAction> step) {
-            foreach (var action in state?.Actions ?? new FsmStateAction[0]) {
+            foreach (var action in state.Actions) {
                 if (!action.Finished) {
                     step(action);
                 }
@@ -88,7 +88,7 @@ namespace HutongGames.PlayMaker {
                     return;
                 }
             }
-            if (state != null && state.Actions.All(action => action.Finished)) {
+            if (state.Actions.All(action => action.Finished)) {
                 Event(new FsmEvent(Finished));
             }
         }

@@ -56,6 +56,7 @@ namespace UnityEngine {
         public string name;
         public string tag = "Untagged";
         internal List<Component> _Components = new List<Component>();
+
         public GameObject(string name) {
             this.name = name;
             transform = AddComponent<Transform>();
