@@ -21,9 +21,9 @@ namespace Assets.Code.UI {
             while (transform.childCount > MenuVerbs.Count) {
                 // Removes from the front; each child is unparented first so childCount drops at
                 // once, since Destroy is deferred.
-                var lastTransform = transform.GetChild(0);
-                lastTransform.SetParent(null);
-                Destroy(lastTransform.gameObject);
+                var firstChild = transform.GetChild(0);
+                firstChild.SetParent(null);
+                Destroy(firstChild.gameObject);
             }
 
             // Verbs are reassigned every frame by index, so list edits show up straight away.
