@@ -15,11 +15,11 @@ namespace Assets.Code {
             var newTargetNode = Nodes[StartNode].gameObject;
             Fsm.FsmVariables.GetFsmGameObject("TargetNode").Value = newTargetNode;
 
-            Vector3 node0 = newTargetNode.transform.position;
-            node0.y = transform.position.y; // Only compare XZ
+            Vector3 targetPosition = newTargetNode.transform.position;
+            targetPosition.y = transform.position.y; // Only compare XZ
             
             // Moves on once within NextNodeDistance on the XZ plane, but never past the last node.
-            if (Vector3.Distance(node0, transform.position) < NextNodeDistance && StartNode < Nodes.Count - 1) {
+            if (Vector3.Distance(targetPosition, transform.position) < NextNodeDistance && StartNode < Nodes.Count - 1) {
                 StartNode++;
             }
         }
